@@ -2,6 +2,7 @@ using Landeno.PhotometrySuite.Analytics.Public;
 using Landeno.PhotometrySuite.Core;
 using Landeno.PhotometrySuite.Core.Public;
 using Landeno.PhotometrySuite.Core.MathFunctions;
+using Landeno.PhotometrySuite.Core.DataInterface.Enums;
 using System;
 using System.Threading.Tasks;
 using System.Linq;
@@ -107,6 +108,8 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
         #endregion
 
         #region DataMembers
+        // Mounting heights of the spacing table in m.
+        private static readonly double[] TableHeights = { 2.0, 2.5, 3.0, 4.0, 5.0, 6.0 };
         private bool _isEscapeRoute;
         private readonly List<PhotometryDataInfo> _photometryDataInfos = new List<PhotometryDataInfo>();
         #endregion
@@ -144,6 +147,42 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
             {
                 _photometryDataInfos.Add(new PhotometryDataInfo(item));
             }
+        }
+
+        public bool TryGetSpacingTable(out List<SpacingTableEntry> spacingTable)
+        {
+            spacingTable = new List<SpacingTableEntry>();
+            if (!_photometryDataInfos.Any())
+            {
+                return false;
+            }
+
+            spacingTable.AddRange(TableHeights.Select(CalculateEntry));
+            return true;
+        }
+
+        /// <summary>
+        /// The table's heights for the high diversity, then for the low one. InputParams stay as
+        /// they are.
+        /// </summary>
+        public bool TryGetSpacingTable(out List<SpacingTableEntry> spacingTable, long highDiversity, long lowDiversity)
+        {
+            spacingTable = new List<SpacingTableEntry>();
+            foreach (var diversity in new[] { highDiversity, lowDiversity })
+            {
+                var inputParams = InputParams;
+                inputParams.MaxDiversity = diversity;
+                var method = new EmergencySpacingTableMethod(inputParams);
+                method._photometryDataInfos.AddRange(_photometryDataInfos);
+                if (!method.TryGetSpacingTable(out var table))
+                {
+                    return false;
+                }
+
+                spacingTable.AddRange(table);
+            }
+
+            return true;
         }
 
         public SpacingTableEntry CalculateEntry(double lightPointHeight)
@@ -336,7 +375,7 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
         internal ICalculationGrid[] SetupCalculationGrids(int xCount, int yCount, double xLength, double yLength)
         {
             // The copies keep the same point layout, so values can be added index by index.
-            var grid = Module.CreateCalculationGrid(xLength, yLength, xCount, yCount);
+            var grid = Core.Module.CreateCalculationGrid(xLength, yLength, xCount, yCount);
             var grid2 = grid.DeepCopy();
             var grid3 = grid.DeepCopy();
             var grid4 = grid.DeepCopy();

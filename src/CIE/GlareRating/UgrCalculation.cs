@@ -191,14 +191,14 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
             var distance = 1.0 / (_shr * _height);
             var distance2 = distance * 2.0;
             int lum2 = _luminaireCount / 2;
-            var values = 0.0;
-            var values2 = 0.0;
             for (var k = 0; k < 6; k++)
             {
                 var endDist = Dimensions[k, 1] * distance;
                 for (var l = 0; l < 6; l++)
                 {
                     var crossDist = Dimensions[l, 1] * distance2;
+                    var values = 0.0;
+                    var values2 = 0.0;
                     for (var m = 0; m < endDist; m++)
                     {
                         for (var n = 0; n < crossDist; n++)
@@ -409,10 +409,10 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
             var distance = 1.0 / (_shr * _height);
             var distance2 = distance * 2.0;
             var k = _luminaireCount / 2;
-            var values = 0.0;
-            var values2 = 0.0;
             for (var i = 0; i < _ugrTableSize.CountOfDimensions; i++)
             {
+                var values = 0.0;
+                var values2 = 0.0;
                 // Casting to int truncates room extents that are not a whole number of spacings.
                 var endDist = (int)(Dimensions[i, 0] * distance);
                 var crossDist = (int)(Dimensions[i, 1] * distance2);

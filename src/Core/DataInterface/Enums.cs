@@ -1,0 +1,15 @@
+namespace Landeno.PhotometrySuite.Core.DataInterface
+{
+  public enum LdcType
+  {
+    IesManualType
+  }
+}
+
+namespace Landeno.PhotometrySuite.Core.DataInterface.Enums
+{
+  public enum InterpolationType
+  {
+    Linear
+  }
+}
