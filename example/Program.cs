@@ -23,7 +23,7 @@ namespace Landeno.PhotometrySuite.Example
       for ( int g = 0; g <= 180; g++ )
       {
         gAngles[g] = g;
-        intensities[0, g] = g <= 90 ? 0.8 * 1000.0 * ( n + 1 ) / ( 2.0 * Math.PI ) * Math.Pow( Math.Cos( g * Math.PI / 180.0 ), n ) : 0.0;
+        intensities[0, g] = g < 90 ? 0.8 * 1000.0 * ( n + 1 ) / ( 2.0 * Math.PI ) * Math.Pow( Math.Cos( g * Math.PI / 180.0 ), n ) : 0.0;
       }
       IPhotometryData data = Core.Module.CreatePhotometryData( 3000.0, new[] { 0.0 }, gAngles, intensities, 600.0, 600.0, 50.0 );
 
