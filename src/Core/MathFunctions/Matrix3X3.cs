@@ -1,5 +1,3 @@
-using System;
-
 namespace Landeno.PhotometrySuite.Core.MathFunctions
 {
   public class Matrix3X3
@@ -22,7 +20,7 @@ namespace Landeno.PhotometrySuite.Core.MathFunctions
     }
 
     /// <summary>
-    /// The inverse by the adjugate over the determinant. A singular matrix throws.
+    /// The inverse by the adjugate over the determinant.
     /// </summary>
     public Matrix3X3 GetInverse()
     {
@@ -31,11 +29,6 @@ namespace Landeno.PhotometrySuite.Core.MathFunctions
       double c01 = m[1, 2] * m[2, 0] - m[1, 0] * m[2, 2];
       double c02 = m[1, 0] * m[2, 1] - m[1, 1] * m[2, 0];
       double det = m[0, 0] * c00 + m[0, 1] * c01 + m[0, 2] * c02;
-
-      if ( det.IsZero( 1e-15 ) )
-      {
-        throw new InvalidOperationException( "The matrix is singular." );
-      }
 
       double f = 1.0 / det;
       return new Matrix3X3(

@@ -1,5 +1,3 @@
-using System;
-
 namespace Landeno.PhotometrySuite.Core.MathFunctions
 {
   /// <summary>
@@ -8,16 +6,13 @@ namespace Landeno.PhotometrySuite.Core.MathFunctions
   public class MatrixMxN
   {
     readonly double[] _values;
+    readonly int _rows;
+    readonly int _cols;
 
     public MatrixMxN( double[] values, int rows, int cols )
     {
-      if ( values.Length != rows * cols )
-      {
-        throw new ArgumentException( "The value count must be rows times columns." );
-      }
-
-      Rows = rows;
-      Cols = cols;
+      _rows = rows;
+      _cols = cols;
       _values = (double[])values.Clone();
     }
 
@@ -25,14 +20,10 @@ namespace Landeno.PhotometrySuite.Core.MathFunctions
     {
     }
 
-    public int Rows { get; }
-
-    public int Cols { get; }
-
     public double this[int row, int col]
     {
-      get { return _values[row * Cols + col]; }
-      set { _values[row * Cols + col] = value; }
+      get { return _values[row * _cols + col]; }
+      set { _values[row * _cols + col] = value; }
     }
 
     /// <summary>
@@ -46,18 +37,13 @@ namespace Landeno.PhotometrySuite.Core.MathFunctions
 
     public static MatrixMxN operator *( MatrixMxN a, MatrixMxN b )
     {
-      if ( a.Cols != b.Rows )
+      var result = new MatrixMxN( a._rows, b._cols );
+      for ( int r = 0; r < a._rows; r++ )
       {
-        throw new ArgumentException( "The columns of the left matrix must match the rows of the right one." );
-      }
-
-      var result = new MatrixMxN( a.Rows, b.Cols );
-      for ( int r = 0; r < a.Rows; r++ )
-      {
-        for ( int c = 0; c < b.Cols; c++ )
+        for ( int c = 0; c < b._cols; c++ )
         {
           double sum = 0.0;
-          for ( int k = 0; k < a.Cols; k++ )
+          for ( int k = 0; k < a._cols; k++ )
           {
             sum += a[r, k] * b[k, c];
           }
@@ -84,11 +70,6 @@ namespace Landeno.PhotometrySuite.Core.MathFunctions
     /// </summary>
     public void Subtract( MatrixMxN other )
     {
-      if ( other.Rows != Rows || other.Cols != Cols )
-      {
-        throw new ArgumentException( "The matrices must have the same size." );
-      }
-
       for ( int i = 0; i < _values.Length; i++ )
       {
         _values[i] -= other._values[i];
