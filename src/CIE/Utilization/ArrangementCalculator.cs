@@ -35,7 +35,8 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.Utilization
 
         public ArrangementCalculator(IRoom room, IFieldArrangement arrangement, List<UtilizationLeo> leos)
         {
-            _room = room;
+            // The workplane takes the reflectance of the cavity below it.
+            _room = new FloorCavityRoom(room);
             _arrangement = arrangement;
             _leos = leos;
         }
@@ -71,24 +72,23 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.Utilization
 
         private IlluminanceResultPair Calculate()
         {
-            var room = new FloorCavityRoom(_room);
             double newValue = 0.0, maintenanceValue = 0.0;
             foreach (var leo in _leos)
             {
-                newValue += GetIlluminance(room, leo.FluxesNew);
-                maintenanceValue += GetIlluminance(room, leo.FluxesMultipliedWithMf);
+                newValue += GetIlluminance(leo.FluxesNew);
+                maintenanceValue += GetIlluminance(leo.FluxesMultipliedWithMf);
             }
 
             return new IlluminanceResultPair(newValue, maintenanceValue);
         }
 
-        private double GetIlluminance(IRoom room, CieFluxes fluxes)
+        private double GetIlluminance(CieFluxes fluxes)
         {
             var count = _arrangement.LuminaireCount;
-            var df4 = UtilizationCalcMethod.GetDirectFluxOnWorkplane(room, _arrangement, fluxes, count);
-            return room.GetSuspensionRatio().IsZero()
-                ? UtilizationCalcMethod.GetTotalFluxOnWpWhenSuspensionIsZero(room, fluxes, df4, count)
-                : UtilizationCalcMethod.GetTotalFluxOnWpWhenSuspensionIsNotZero(room, fluxes, df4, count);
+            var df4 = UtilizationCalcMethod.GetDirectFluxOnWorkplane(_room, _arrangement, fluxes, count);
+            return _room.GetSuspensionRatio().IsZero()
+                ? UtilizationCalcMethod.GetTotalFluxOnWpWhenSuspensionIsZero(_room, fluxes, df4, count)
+                : UtilizationCalcMethod.GetTotalFluxOnWpWhenSuspensionIsNotZero(_room, fluxes, df4, count);
         }
     }
 
