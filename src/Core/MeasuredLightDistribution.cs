@@ -210,11 +210,6 @@ namespace Landeno.PhotometrySuite.Core
     {
       const int cSteps = 360;
       int gSteps = (int)Math.Ceiling( ( gToInDeg - gFromInDeg ) / 0.25 );
-      if ( gSteps <= 0 )
-      {
-        return 0.0;
-      }
-
       double dg = ( gToInDeg - gFromInDeg ) / gSteps;
       double sum = 0.0;
       for ( int j = 0; j < gSteps; j++ )
