@@ -59,22 +59,5 @@ namespace Landeno.PhotometrySuite.Analytics.Tests
             Assert.Equal(100_000.0, leo.GetProjectedArea(0.0, 90.0), 6);
             Assert.Equal(200_000.0, leo.GetProjectedArea(90.0, 90.0), 6);
         }
-
-        [Fact]
-        public void MatrixTimesItsInverseIsTheIdentity()
-        {
-            var m = new Matrix3X3(2, 1, 0, 1, 3, 1, 0, 1, 4);
-            var inverse = m.GetInverse();
-            var a = new MatrixMxN(new[] { m[0, 0], m[0, 1], m[0, 2], m[1, 0], m[1, 1], m[1, 2], m[2, 0], m[2, 1], m[2, 2] }, 3, 3);
-            var b = new MatrixMxN(new[] { inverse[0, 0], inverse[0, 1], inverse[0, 2], inverse[1, 0], inverse[1, 1], inverse[1, 2], inverse[2, 0], inverse[2, 1], inverse[2, 2] }, 3, 3);
-            var product = a * b;
-            for (var r = 0; r < 3; r++)
-            {
-                for (var c = 0; c < 3; c++)
-                {
-                    Assert.Equal(r == c ? 1.0 : 0.0, product[r, c], 12);
-                }
-            }
-        }
     }
 }

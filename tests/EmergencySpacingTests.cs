@@ -47,6 +47,17 @@ namespace Landeno.PhotometrySuite.Analytics.Tests
         }
 
         [Fact]
+        public void ASquareBodySpacesLikeAPointSource()
+        {
+            Module.CreateEmergencySpacingTableMethod(Params(), Photometry.CosinePower(1.5, lampFlux: 200.0, size: 10.0)).TryGetSpacingTable(out var point);
+            Module.CreateEmergencySpacingTableMethod(Params(), Photometry.CosinePower(1.5, lampFlux: 200.0)).TryGetSpacingTable(out var square);
+
+            var expected = new[] { point[0].DistanceAxialAxial, point[0].DistanceTransverseAxial, point[0].DistanceTransverseTransverse };
+            var actual = new[] { square[0].DistanceAxialAxial, square[0].DistanceTransverseAxial, square[0].DistanceTransverseTransverse };
+            Assert.All(actual.Zip(expected), pair => Assert.InRange(pair.First, 0.95 * pair.Second, 1.05 * pair.Second));
+        }
+
+        [Fact]
         public void NoDataGivesNoTable()
         {
             Assert.False(Module.CreateEmergencySpacingTableMethod(Params()).TryGetSpacingTable(out var table));

@@ -25,9 +25,9 @@ namespace Landeno.PhotometrySuite.Analytics.Tests
         /// <summary>
         /// I = I0 cos^n(gamma) below the horizon, I0 chosen so that the light output ratio is lor.
         /// </summary>
-        public static IPhotometryData CosinePower(double n, double lor = 0.8, double lampFlux = 1000.0)
+        public static IPhotometryData CosinePower(double n, double lor = 0.8, double lampFlux = 1000.0, double size = 600.0)
         {
-            return Create(g => g < 90 ? lor * 1000.0 * (n + 1) / (2.0 * Math.PI) * Math.Pow(Math.Cos(g * Math.PI / 180.0), n) : 0.0, lampFlux);
+            return Create(g => g < 90 ? lor * 1000.0 * (n + 1) / (2.0 * Math.PI) * Math.Pow(Math.Cos(g * Math.PI / 180.0), n) : 0.0, lampFlux, size, size);
         }
 
         /// <summary>

@@ -656,8 +656,8 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
                                                                                                         : photometryDataInfo.Leo.Width;
             maxDimension /= 1000.0; // convert from mm to m
 
-            // coordinate of first subdivision
-            double startPosition = lightPointPosition[(int)photometryDataInfo.IdxMaxDimension] - (maxDimension / 2.0);
+            // offset of the luminaire's first end from its own light point, along the longest side
+            double startPosition = -(maxDimension / 2.0);
             // The longest side is cut into NumSubdivisions + 1 equal parts. Each part carries an
             // equal share of the flux and is placed at the centre of its part.
             double stepSize = maxDimension / (photometryDataInfo.NumSubdivisions + 1);
@@ -690,9 +690,9 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
                 CalcGAngleAndDistance(mySubdivision, calcPoint, out double gAngleInRad, out double distance);
                 double xChange = Math.Abs(calcPoint.X - mySubdivision.X);
                 double azimuthOffset = Math.Atan2(Math.Abs(mySubdivision.Y - lightPointPosition.Y), xChange).ToDegree();
-                cAngleInDeg = NormalizeAngle(azimuthOffset + cAngleInDeg);
+                double partCAngleInDeg = NormalizeAngle(azimuthOffset + cAngleInDeg);
 
-                illuminance += PhotometryInverseSquareLaw(photometryDataInfo, distance, cAngleInDeg, gAngleInRad, luminareFluxPart);
+                illuminance += PhotometryInverseSquareLaw(photometryDataInfo, distance, partCAngleInDeg, gAngleInRad, luminareFluxPart);
             }
 
             return illuminance;
