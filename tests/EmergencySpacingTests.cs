@@ -52,9 +52,7 @@ namespace Landeno.PhotometrySuite.Analytics.Tests
             Module.CreateEmergencySpacingTableMethod(Params(), Photometry.CosinePower(1.5, lampFlux: 200.0, size: 10.0)).TryGetSpacingTable(out var point);
             Module.CreateEmergencySpacingTableMethod(Params(), Photometry.CosinePower(1.5, lampFlux: 200.0)).TryGetSpacingTable(out var square);
 
-            var expected = new[] { point[0].DistanceAxialAxial, point[0].DistanceTransverseAxial, point[0].DistanceTransverseTransverse };
-            var actual = new[] { square[0].DistanceAxialAxial, square[0].DistanceTransverseAxial, square[0].DistanceTransverseTransverse };
-            Assert.All(actual.Zip(expected), pair => Assert.InRange(pair.First, 0.95 * pair.Second, 1.05 * pair.Second));
+            Assert.All(Distances(square[0]).Zip(Distances(point[0])), pair => Assert.InRange(pair.First, 0.95 * pair.Second, 1.05 * pair.Second));
         }
 
         [Fact]
