@@ -42,6 +42,9 @@ namespace Landeno.PhotometrySuite.Analytics.Tests
             // Light both ways adds the indirect part.
             Assert.True(ute.TryGetUTEClass(Photometry.Create(g => g < 90 ? 600.0 / Math.PI * Math.Cos(g * Math.PI / 180.0) : 100.0 / Math.PI * -Math.Cos(g * Math.PI / 180.0)), out var both));
             Assert.Equal("0.60E+0.10T", both);
+            // Downward light only beyond 60 degrees matches no class: the notation is empty.
+            Assert.True(ute.TryGetUTEClass(Photometry.Create(g => g > 60 ? 100.0 : 0.0), out var unmatched));
+            Assert.Equal("", unmatched);
             Assert.False(ute.TryGetUTEClass(null, out var none));
             Assert.Equal("-", none);
         }

@@ -45,6 +45,22 @@ namespace Landeno.PhotometrySuite.Analytics.Tests
         }
 
         [Fact]
+        public void FourTimesTheAreaReadsEightLogFourLower()
+        {
+            // The same intensities from four times the luminous area: every luminaire's term falls
+            // to a quarter, in each room size and each cell of the fitted table alike.
+            var small = Module.CreateUgrCalculator(Photometry.CosinePower(1, lampFlux: 3000.0), UgrShr.Low, 3000.0).GetUgrTableResults();
+            var large = Module.CreateUgrCalculator(Photometry.CosinePower(1, lampFlux: 3000.0, size: 1200.0), UgrShr.Low, 3000.0).GetUgrTableResults();
+            var step = 8.0 * Math.Log10(4.0);
+
+            foreach (var direction in new[] { ViewDirection.Crosswise, ViewDirection.Endwise })
+            {
+                Assert.All(small.UgrValues[direction].Zip(large.UgrValues[direction]), pair => Assert.Equal(pair.First - step, pair.Second, 9));
+                Assert.Equal(small.CorrectionSummands[direction] - step, large.CorrectionSummands[direction], 9);
+            }
+        }
+
+        [Fact]
         public void RoomSizesOutsideTheTableAreRejected()
         {
             var results = Module.CreateUgrCalculator(Photometry.CosinePower(1), UgrShr.Low, 0.0).GetUgrTableResults();

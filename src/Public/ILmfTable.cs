@@ -21,7 +21,7 @@ namespace Landeno.PhotometrySuite.Analytics.Public
 
     public override string ToString()
     {
-      return string.Format( "{0} {1}", Interval, Values );
+      return string.Format( "{0} {1}", Interval, string.Join( " ", Values ) );
     }
   }
 
@@ -44,9 +44,8 @@ namespace Landeno.PhotometrySuite.Analytics.Public
       }
 
       double lowerInterval, upperInterval, lowerValue, upperValue;
-      // Returns -1 when the value is below the first interval, which makes the table[rowIdx] read
-      // in the else branch fail.
-      int rowIdx = table.FindLastIndex( row => row.Interval <= value );
+      // Below the first interval, the line through the first two rows is extrapolated.
+      int rowIdx = Math.Max( table.FindLastIndex( row => row.Interval <= value ), 0 );
 
       // At or beyond the last row, the line runs from the first to the last row and is
       // extrapolated. Example: rows 0→1.0 and 4→0.8 at value 6 give 0.7.

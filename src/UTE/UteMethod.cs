@@ -124,14 +124,14 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
         }
       }
 
-      // No F1+F2+F3 match, so the first F1+F2 candidate is kept. This also keeps
-      // fluxClassVector[0] valid for the call below.
+      // No F1+F2+F3 match, so the first F1+F2 candidate is kept. With no F1+F2 candidate either,
+      // the list stays empty and the notation is empty.
       if ( fluxClassVector.Count == 0 && fccVector.Count != 0 )
       {
         fluxClassVector.Add( fccVector[0] );
       }
 
-      classification = GetUteNotation( fluxClassVector.Count, fluxClassVector[0], distribution.IntegratedFluxes.NormalizedAbove, indirectEffectiveness, directEffectiveness );
+      classification = GetUteNotation( fluxClassVector.Count, fluxClassVector.FirstOrDefault(), distribution.IntegratedFluxes.NormalizedAbove, indirectEffectiveness, directEffectiveness );
 
       return true;
     }
