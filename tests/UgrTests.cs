@@ -3,6 +3,7 @@ using System.Linq;
 using Landeno.PhotometrySuite.Analytics.CIE.GlareRating;
 using Landeno.PhotometrySuite.Analytics.DataInterface;
 using Landeno.PhotometrySuite.Analytics.Models.Luminaires.Luminaires.InteriorLuminaires;
+using Landeno.PhotometrySuite.Analytics.Public;
 using Xunit;
 
 namespace Landeno.PhotometrySuite.Analytics.Tests
@@ -34,14 +35,8 @@ namespace Landeno.PhotometrySuite.Analytics.Tests
             var data = Photometry.CosinePower(1, lampFlux: 3000.0);
             var single = Module.CreateUgrCalculator(data, UgrShr.Low, 3000.0).GetUgrTableResults();
             var twice = Module.CreateUgrCalculator(data, UgrShr.Low, 6000.0).GetUgrTableResults();
-            var step = 8.0 * Math.Log10(2.0);
 
-            foreach (var direction in new[] { ViewDirection.Crosswise, ViewDirection.Endwise })
-            {
-                Assert.All(single.UgrValues[direction].Zip(twice.UgrValues[direction]), pair => Assert.Equal(pair.First + step, pair.Second, 9));
-                Assert.Equal(single.StdTableIndicies[direction], twice.StdTableIndicies[direction]);
-                Assert.Equal(single.CorrectionSummands[direction] + step, twice.CorrectionSummands[direction], 9);
-            }
+            AssertShiftedBy(8.0 * Math.Log10(2.0), single, twice);
         }
 
         [Fact]
@@ -51,12 +46,21 @@ namespace Landeno.PhotometrySuite.Analytics.Tests
             // to a quarter, in each room size and each cell of the fitted table alike.
             var small = Module.CreateUgrCalculator(Photometry.CosinePower(1, lampFlux: 3000.0), UgrShr.Low, 3000.0).GetUgrTableResults();
             var large = Module.CreateUgrCalculator(Photometry.CosinePower(1, lampFlux: 3000.0, size: 1200.0), UgrShr.Low, 3000.0).GetUgrTableResults();
-            var step = 8.0 * Math.Log10(4.0);
 
+            AssertShiftedBy(-8.0 * Math.Log10(4.0), small, large);
+        }
+
+        /// <summary>
+        /// Every value and the correction summand of the fitted table move by step; the fitted table
+        /// stays.
+        /// </summary>
+        private static void AssertShiftedBy(double step, IUgrTableResults from, IUgrTableResults to)
+        {
             foreach (var direction in new[] { ViewDirection.Crosswise, ViewDirection.Endwise })
             {
-                Assert.All(small.UgrValues[direction].Zip(large.UgrValues[direction]), pair => Assert.Equal(pair.First - step, pair.Second, 9));
-                Assert.Equal(small.CorrectionSummands[direction] - step, large.CorrectionSummands[direction], 9);
+                Assert.All(from.UgrValues[direction].Zip(to.UgrValues[direction]), pair => Assert.Equal(pair.First + step, pair.Second, 9));
+                Assert.Equal(from.StdTableIndicies[direction], to.StdTableIndicies[direction]);
+                Assert.Equal(from.CorrectionSummands[direction] + step, to.CorrectionSummands[direction], 9);
             }
         }
 
