@@ -28,7 +28,7 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
 
       // Zero total flux would make the normalised fluxes meaningless, so classification is
       // refused.
-      if ( Landeno.PhotometrySuite.Core.MathFunctions.DoubleExtension.IsZero( data.Calculations.IntegratedFluxes.Sum ) )
+      if ( data.Calculations.IntegratedFluxes.Sum.IsZero() )
       {
         return false;
       }
@@ -37,14 +37,14 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
       var leo = data.ReadModel.Leos[0];
       var distribution = (ILightDistributionCalculator)leo.Photometry.LightDistribution;
 
-      var indirectEffectiveness = distribution.IntegratedFluxes.NormalizedBelow / Core.MathFunctions.Std.ReferenceFlux;
-      var directEffectiveness = distribution.IntegratedFluxes.NormalizedAbove / Core.MathFunctions.Std.ReferenceFlux;
+      var directEffectiveness = distribution.IntegratedFluxes.NormalizedBelow / Std.ReferenceFlux;
+      var indirectEffectiveness = distribution.IntegratedFluxes.NormalizedAbove / Std.ReferenceFlux;
 
-      // With an indirect part below 0.01 the result is the direct-only "T" notation and the class
+      // With a direct part below 0.01 the result is the indirect-only "T" notation and the class
       // tables are skipped.
-      if ( Landeno.PhotometrySuite.Core.MathFunctions.DoubleExtension.IsZero( indirectEffectiveness, 0.01 ) )
+      if ( directEffectiveness.IsZero( 0.01 ) )
       {
-        classification = GetUteNotationForIndirectOnly( directEffectiveness );
+        classification = GetUteNotationForIndirectOnly( indirectEffectiveness );
 
         return true;
       }
@@ -59,7 +59,7 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
       if ( fluxClassVector.Count == 1 )
       {
         // There is one match only
-        classification = GetUteNotation( fluxClassVector.Count, fluxClassVector[0], distribution.IntegratedFluxes.NormalizedAbove, indirectEffectiveness, directEffectiveness );
+        classification = GetUteNotation( fluxClassVector.Count, fluxClassVector[0], distribution.IntegratedFluxes.NormalizedAbove, directEffectiveness, indirectEffectiveness );
         return true;
       }
 
@@ -77,7 +77,7 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
       var f0_f1_f2 = cieLuminousFluxes[0];
       f0_f1_f2 += cieLuminousFluxes[1];
 
-      System.Collections.Generic.List<int> fccVector = new System.Collections.Generic.List<int>();
+      List<int> fccVector = new List<int>();
       for ( int n = 0; n < vectorCount; n++ )
       {
         // Candidate numbers are 1-based and table rows are 0-based. For example, class 3 reads row
@@ -92,7 +92,7 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
       // No F1+F2 match, so the first F1 candidate is kept.
       if ( fccVector.Count == 0 && fluxClassVector.Any() )
       {
-        classification = GetUteNotation( fluxClassVector.Count, fluxClassVector[0], distribution.IntegratedFluxes.NormalizedAbove, indirectEffectiveness, directEffectiveness );
+        classification = GetUteNotation( fluxClassVector.Count, fluxClassVector[0], distribution.IntegratedFluxes.NormalizedAbove, directEffectiveness, indirectEffectiveness );
         return true;
       }
 
@@ -100,7 +100,7 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
       {
         // There is one match only
         fluxClassVector = fccVector;
-        classification = GetUteNotation( fluxClassVector.Count, fluxClassVector[0], distribution.IntegratedFluxes.NormalizedAbove, indirectEffectiveness, directEffectiveness );
+        classification = GetUteNotation( fluxClassVector.Count, fluxClassVector[0], distribution.IntegratedFluxes.NormalizedAbove, directEffectiveness, indirectEffectiveness );
         return true;
       }
 
@@ -131,14 +131,14 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
         fluxClassVector.Add( fccVector[0] );
       }
 
-      classification = GetUteNotation( fluxClassVector.Count, fluxClassVector.FirstOrDefault(), distribution.IntegratedFluxes.NormalizedAbove, indirectEffectiveness, directEffectiveness );
+      classification = GetUteNotation( fluxClassVector.Count, fluxClassVector.FirstOrDefault(), distribution.IntegratedFluxes.NormalizedAbove, directEffectiveness, indirectEffectiveness );
 
       return true;
     }
 
-    System.Collections.Generic.List<int> GetClassVector( double uteFlux )
+    List<int> GetClassVector( double uteFlux )
     {
-      var fluxClassVector = new System.Collections.Generic.List<int>();
+      var fluxClassVector = new List<int>();
 
       for ( int i = 0; i < ClassCount; i++ )
       {
@@ -187,7 +187,7 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
     string GetUteNotationForIndirectOnly( double indirectEffectiveness )
     {
       // Example: 0.72 formats as "0.72T".
-      return string.Format( Culuture, "{0:F2}T", indirectEffectiveness );
+      return string.Format( Culture, "{0:F2}T", indirectEffectiveness );
     }
 
     /// <summary>
@@ -202,14 +202,14 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
         return "";
       }
 
-      var sb = new System.Text.StringBuilder();
+      var sb = new StringBuilder();
       {
-        sb.Append( string.Format( Culuture, "{0:F2}", directEffectiveness ) );
-        sb.Append( System.Convert.ToChar( vectorItem + 64 ) );
+        sb.Append( string.Format( Culture, "{0:F2}", directEffectiveness ) );
+        sb.Append( Convert.ToChar( vectorItem + 64 ) );
 
         if ( aboveFlux > 0 )
         {
-          sb.Append( string.Format( Culuture, "+{0:F2}T", indirectEffectiveness ) );
+          sb.Append( string.Format( Culture, "+{0:F2}T", indirectEffectiveness ) );
         }
       }
 
@@ -268,6 +268,6 @@ namespace Landeno.PhotometrySuite.Analytics.UTE
     const int MinClassIdx = 9;  // 9 is 10th
     const double MaxRelativeLuminousFlux = 1000.0;
 
-    readonly CultureInfo Culuture = CultureInfo.InvariantCulture;
+    readonly CultureInfo Culture = CultureInfo.InvariantCulture;
   }
 }
