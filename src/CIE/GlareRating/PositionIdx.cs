@@ -14,13 +14,13 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
         private const double MaxTOverR = 3.0;
 
         /// <summary>
-        /// Sets flag to false outside the range of the CIE tables.
+        /// Sets isInRange to false outside the range of the CIE tables.
         /// </summary>
-        public static double Get(double hOverR, double tOverR, ref bool flag)
+        public static double Get(double hOverR, double tOverR, ref bool isInRange)
         {
             if (hOverR > MaxHOverR || tOverR > MaxTOverR)
             {
-                flag = false;
+                isInRange = false;
             }
 
             var t = Math.Atan2(tOverR, hOverR).ToDegree();

@@ -141,30 +141,23 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
                     var row2 = _shr + xi * distance;
                     var ci = (int)(_luminaireCount * xi + (lum2 + yi));
                     var ci2 = (int)(_luminaireCount * xi + (lum2 - 1.0 - yi));
-                    var flag = true;
+                    var isInRange = true;
                     var cosAlpha = _height / row2;
-                    // A false flag means the position has no position-index value. Both mirrored
-                    // cells are then zeroed, so they add nothing to the sums.
-                    var positionIndex = PositionIdx.Get(cosAlpha, row1 / row2, ref flag);
-                    if (flag)
+                    // Outside the range of the position index, both mirrored cells are zeroed, so
+                    // they add nothing to the sums.
+                    var positionIndex = PositionIdx.Get(cosAlpha, row1 / row2, ref isInRange);
+                    if (isInRange)
                     {
                         var distSquared = row2 * row2 + row1 * row1 + _height * _height;
-                        var calpha = Math.Sqrt(row2 * row2 + row1 * row1) / _height;
-                        var verticalAngle = Math.Atan(calpha).ToDegree();
-                        var planeAngleRad = Math.Atan(row1 / row2).ToDegree();
+                        var tanVerticalAngle = Math.Sqrt(row2 * row2 + row1 * row1) / _height;
+                        var verticalAngle = Math.Atan(tanVerticalAngle).ToDegree();
+                        var planeAngle = Math.Atan(row1 / row2).ToDegree();
                         // The mirrored cell on the other side is looked up at the reflected plane
                         // angle. The endwise angles are the same geometry rotated by 90 degrees.
-                        var crosswiseAngle = 360.0 - planeAngleRad;
-                        var lum = GetDirectLuminance(crosswiseAngle, verticalAngle, distSquared, positionIndex);
-                        _luminancesForCrosswise[ci] = lum;
-                        lum = GetDirectLuminance(planeAngleRad, verticalAngle, distSquared, positionIndex);
-                        _luminancesForCrosswise[ci2] = lum;
-                        crosswiseAngle = 90.0 - planeAngleRad;
-                        lum = GetDirectLuminance(crosswiseAngle, verticalAngle, distSquared, positionIndex);
-                        _luminancesForEndwise[ci] = lum;
-                        var endffiseAngle = 90.0 + planeAngleRad;
-                        lum = GetDirectLuminance(endffiseAngle, verticalAngle, distSquared, positionIndex);
-                        _luminancesForEndwise[ci2] = lum;
+                        _luminancesForCrosswise[ci] = GetDirectLuminance(360.0 - planeAngle, verticalAngle, distSquared, positionIndex);
+                        _luminancesForCrosswise[ci2] = GetDirectLuminance(planeAngle, verticalAngle, distSquared, positionIndex);
+                        _luminancesForEndwise[ci] = GetDirectLuminance(90.0 - planeAngle, verticalAngle, distSquared, positionIndex);
+                        _luminancesForEndwise[ci2] = GetDirectLuminance(90.0 + planeAngle, verticalAngle, distSquared, positionIndex);
                     }
                     else
                     {
@@ -197,28 +190,28 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
                 for (var l = 0; l < 6; l++)
                 {
                     var crossDist = Dimensions[l, 1] * distance2;
-                    var values = 0.0;
-                    var values2 = 0.0;
+                    var endwiseValue = 0.0;
+                    var crosswiseValue = 0.0;
                     for (var m = 0; m < endDist; m++)
                     {
                         for (var n = 0; n < crossDist; n++)
                         {
                             var ci = _luminaireCount * n + lum2 + m;
                             var ciNegative = _luminaireCount * n + lum2 - 1 - m;
-                            values += _luminancesForEndwise[ciNegative] + _luminancesForEndwise[ci];
-                            values2 += _luminancesForCrosswise[ciNegative] + _luminancesForCrosswise[ci];
+                            endwiseValue += _luminancesForEndwise[ciNegative] + _luminancesForEndwise[ci];
+                            crosswiseValue += _luminancesForCrosswise[ciNegative] + _luminancesForCrosswise[ci];
                         }
                     }
 
                     // A zero sum stays 0 instead of taking log10 of zero.
-                    if (!values.IsZero())
-                        values = 8.0 * Math.Log10(values * _shr / norm);
-                    if (!values2.IsZero())
-                        values2 = 8.0 * Math.Log10(values2 * _shr / norm);
+                    if (!endwiseValue.IsZero())
+                        endwiseValue = 8.0 * Math.Log10(endwiseValue * _shr / norm);
+                    if (!crosswiseValue.IsZero())
+                        crosswiseValue = 8.0 * Math.Log10(crosswiseValue * _shr / norm);
 
-                    table[l * 6 + k] = values2;
+                    table[l * 6 + k] = crosswiseValue;
 
-                    endTable[l * 6 + k] = values;
+                    endTable[l * 6 + k] = endwiseValue;
                 }
             }
 
@@ -302,13 +295,13 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
                 for (var j = 0; j < m; j++)
                 {
                     averageCross += cross[j];
-                    if (cross[j] > maxEnd)
-                        maxEnd = cross[j];
+                    if (cross[j] > maxCross)
+                        maxCross = cross[j];
                     if (cross[j] < minCross)
                         minCross = cross[j];
                     averageEnd += end[j];
-                    if (end[j] > maxCross)
-                        maxCross = end[j];
+                    if (end[j] > maxEnd)
+                        maxEnd = end[j];
                     if (end[j] < minEnd)
                         minEnd = end[j];
                 }
@@ -342,7 +335,7 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
                 // instead.
                 if (!averageCross.IsZero())
                 {
-                    results.Variations[ViewDirection.Crosswise][j1] = 8.0 * Math.Log10(maxEnd / averageCross);    
+                    results.Variations[ViewDirection.Crosswise][j1] = 8.0 * Math.Log10(maxCross / averageCross);    
                     results.Variations[ViewDirection.Crosswise][j1 + 1] = 8.0 * Math.Log10(minCross / averageCross);    
                 }
                 else
@@ -353,7 +346,7 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
 
                 if (!averageEnd.IsZero())
                 {
-                    results.Variations[ViewDirection.Endwise][j1] = 8.0 * Math.Log10(maxCross / averageEnd);
+                    results.Variations[ViewDirection.Endwise][j1] = 8.0 * Math.Log10(maxEnd / averageEnd);
                     results.Variations[ViewDirection.Endwise][j1 + 1] = 8.0 * Math.Log10(minEnd / averageEnd);   
                 }
                 else
@@ -375,11 +368,11 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
                 var roomSizeY = Dimensions[i, 1] * _height;
                 // Room index is X * Y / ((X + Y) * h). Example: 2 by 4 at h 2 gives 4 * 8 / 12 / 2
                 // = 1.33.
-                double d = roomSizeX * roomSizeY / (roomSizeX + roomSizeY) / _height;
+                double roomIndex = roomSizeX * roomSizeY / (roomSizeX + roomSizeY) / _height;
                 for (var j = 0; j < _ugrTableSize.CountOfReflections; j++)
                 {
-                    utilizationFactor.CalculateUtilizationFactors(0.0, d, Reflections[j, 0], Reflections[j, 1], Reflections[j, 2], out var _, out var _, out var utilizationFactorWithWall);
-                    utilizationFactor.CalculateUtilizationFactors(0.0, d, 0.0, 0.0, 0.0, out var _, out var _, out var utilizationFactorWithoutWall);
+                    utilizationFactor.CalculateUtilizationFactors(0.0, roomIndex, Reflections[j, 0], Reflections[j, 1], Reflections[j, 2], out var _, out var _, out var utilizationFactorWithWall);
+                    utilizationFactor.CalculateUtilizationFactors(0.0, roomIndex, 0.0, 0.0, 0.0, out var _, out var _, out var utilizationFactorWithoutWall);
                     // Wall term is the utilization with the given reflectances, weighted by 5 (1 +
                     // reflectance), minus 5 times the utilization of a black room. It must stay
                     // positive for the log10 below.
@@ -411,8 +404,8 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
             var k = _luminaireCount / 2;
             for (var i = 0; i < _ugrTableSize.CountOfDimensions; i++)
             {
-                var values = 0.0;
-                var values2 = 0.0;
+                var endwiseValue = 0.0;
+                var crosswiseValue = 0.0;
                 // Casting to int truncates room extents that are not a whole number of spacings.
                 var endDist = (int)(Dimensions[i, 0] * distance);
                 var crossDist = (int)(Dimensions[i, 1] * distance2);
@@ -422,22 +415,22 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
                     {
                         var ci = _luminaireCount * m + k + l;
                         var ciNegative = _luminaireCount * m + k - 1 - l;
-                        values += _luminancesForEndwise[ciNegative] + _luminancesForEndwise[ci];
-                        values2 += _luminancesForCrosswise[ciNegative] + _luminancesForCrosswise[ci];
+                        endwiseValue += _luminancesForEndwise[ciNegative] + _luminancesForEndwise[ci];
+                        crosswiseValue += _luminancesForCrosswise[ciNegative] + _luminancesForCrosswise[ci];
                     }
                 }
 
-                if (!values.IsZero())
-                    values = 8.0 * Math.Log10(values * _shr / norm);
-                if (!values2.IsZero())
-                    values2 = 8.0 * Math.Log10(values2 * _shr / norm);
+                if (!endwiseValue.IsZero())
+                    endwiseValue = 8.0 * Math.Log10(endwiseValue * _shr / norm);
+                if (!crosswiseValue.IsZero())
+                    crosswiseValue = 8.0 * Math.Log10(crosswiseValue * _shr / norm);
 
                 for (var j = 0; j < _ugrTableSize.CountOfReflections; j++)
                 {
                     var idx = i * _ugrTableSize.CountOfReflections + j;
-                    _uncorrectedUgrValues[ViewDirection.Crosswise][idx] = values2;
+                    _uncorrectedUgrValues[ViewDirection.Crosswise][idx] = crosswiseValue;
 
-                    _uncorrectedUgrValues[ViewDirection.Endwise][idx] = values;
+                    _uncorrectedUgrValues[ViewDirection.Endwise][idx] = endwiseValue;
                 }
             }
         }
@@ -456,11 +449,11 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
                 for (var j = 0; j < 6; j++)
                 {
                     var k = i * 6 + j;
-                    var num = table[k] - _standardTables[stdTableIndex, k];
-                    if (num > max)
-                        max = num;
-                    if (num < min)
-                        min = num;
+                    var difference = table[k] - _standardTables[stdTableIndex, k];
+                    if (difference > max)
+                        max = difference;
+                    if (difference < min)
+                        min = difference;
                 }
             }
 
@@ -497,12 +490,12 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
             // with the smallest error.
             for (var i = 0; i < CountOfStdTables - 1; i++)
             {
-                CalculateError(table, i, out var num, out var num2);
-                if (num2 < min)
+                CalculateError(table, i, out var correction, out var error);
+                if (error < min)
                 {
                     stdTableIdx = i;
-                    correctionSummand = num;
-                    min = num2;
+                    correctionSummand = correction;
+                    min = error;
                 }
             }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Landeno.PhotometrySuite.Analytics.Models.Luminaires.Luminaires.InteriorLuminaires;
 using Landeno.PhotometrySuite.Analytics.Public;
 using Landeno.PhotometrySuite.Core.MathFunctions;
@@ -77,7 +78,7 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
             var summand = CorrectionSummands[direction];
             // A zero summand is shown as "----", the same as an unmatched table. Other values use
             // one decimal in invariant culture.
-            return summand.IsZero() ? "----" : $"{summand.ToString("F1", System.Globalization.CultureInfo.InvariantCulture)}";
+            return summand.IsZero() ? "----" : summand.ToString("F1", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -90,19 +91,19 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
             var rightSummand = Variations[direction][idx * 2 + 1];
             var leftIsPositive = leftSummand > 0;
             var rightIsPositive = rightSummand > 0;
-            var left = string.Format(System.Globalization.CultureInfo.InvariantCulture, leftIsPositive ? "+{0:F1}" : "{0:F1}", leftSummand);
-            var right = string.Format(System.Globalization.CultureInfo.InvariantCulture, rightIsPositive ? "+{0:F1}" : "{0:F1}", rightSummand);
+            var left = string.Format(CultureInfo.InvariantCulture, leftIsPositive ? "+{0:F1}" : "{0:F1}", leftSummand);
+            var right = string.Format(CultureInfo.InvariantCulture, rightIsPositive ? "+{0:F1}" : "{0:F1}", rightSummand);
             return left + " / " + right;
         }
 
         public double GetUgrValue(Reflection reflections, RoomSizeX roomSizeX, RoomSizeY roomSizeY, ViewDirection viewDirection)
         {
-            var indexOfRefelctions = (int)reflections;
+            var indexOfReflections = (int)reflections;
             var indexOfRoomsizeY = (int)roomSizeY;
             var indexOfRoomsizeX = (int)roomSizeX;
 
             // Rejects Y indices above 4, and X at 12 or more combined with Y below 2.
-            if (indexOfRoomsizeX >= 12 && (indexOfRoomsizeY < 2) || (indexOfRoomsizeX >= 12 && indexOfRoomsizeY < 2) || (indexOfRoomsizeY > 4))
+            if ((indexOfRoomsizeX >= 12 && indexOfRoomsizeY < 2) || indexOfRoomsizeY > 4)
             {
                 throw new ArgumentOutOfRangeException();
             }
@@ -111,7 +112,7 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.GlareRating
             // by 2 for them.
             if (indexOfRoomsizeX >= 12)
                 indexOfRoomsizeY -= 2;
-            var index = indexOfRoomsizeX * _ugrTableSize.CountOfReflections + indexOfRoomsizeY * _ugrTableSize.CountOfReflections + indexOfRefelctions;
+            var index = indexOfRoomsizeX * _ugrTableSize.CountOfReflections + indexOfRoomsizeY * _ugrTableSize.CountOfReflections + indexOfReflections;
             return UgrValues[viewDirection][index];
         }
 
