@@ -26,10 +26,10 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.Utilization
             };
 
         /// <summary>
-        /// Index of the last column of RiTable and GmTable (12 entries), not a count; used for
-        /// clamping at the upper end.
+        /// Index of the last column of RiTable and GmTable (12 entries), used for clamping at the
+        /// upper end.
         /// </summary>
-        private const int RiValuesCount = 11;
+        private const int LastRiIdx = 11;
 
         public UtilizationFactor(FluxCode fluxes)
         {
@@ -96,12 +96,12 @@ namespace Landeno.PhotometrySuite.Analytics.CIE.Utilization
                 gmf = GmTable[2, 0];
                 gmfW = GmTable[3, 0];
             }
-            else if (kr >= RiTable[RiValuesCount])
+            else if (kr >= RiTable[LastRiIdx])
             {
-                gmk = GmTable[0, RiValuesCount];
-                gmw = GmTable[1, RiValuesCount];
-                gmf = GmTable[2, RiValuesCount];
-                gmfW = GmTable[3, RiValuesCount];
+                gmk = GmTable[0, LastRiIdx];
+                gmw = GmTable[1, LastRiIdx];
+                gmf = GmTable[2, LastRiIdx];
+                gmfW = GmTable[3, LastRiIdx];
             }
             else
             {
