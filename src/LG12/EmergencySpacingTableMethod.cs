@@ -310,7 +310,7 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
                 // Bisection starts on the next pass.
                 if (firstTry)
                 {
-                    CalculationBoundryIsWithinThreshold(grids, countX, countY, ref xDim, ref yDim);
+                    CalculationBoundaryIsWithinThreshold(grids, countX, countY, ref xDim, ref yDim);
                     firstTry = false;
                 }
                 else
@@ -398,14 +398,14 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
             return true;
         }
 
-        internal void CalculationBoundryIsWithinThreshold(ICalculationGrid[] calculationGrids, int xCount, int yCount, ref double xLength, ref double yLength)
+        internal void CalculationBoundaryIsWithinThreshold(ICalculationGrid[] calculationGrids, int xCount, int yCount, ref double xLength, ref double yLength)
         {
             List<double> sums = new List<double>();
             var distX = calculationGrids.First().DistanceInX;
             var distY = calculationGrids.First().DistanceInY;
 
-            List<double> idxX = new List<double>();
-            List<double> idxY = new List<double>();
+            List<double> passingX = new List<double>();
+            List<double> passingY = new List<double>();
 
             for (int i = 0; i < calculationGrids[0].Values.Length; ++i)
             {
@@ -417,22 +417,22 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
             {
                 if (sums[i] >= this.InputParams.EMinCenterLine)
                 {
-                    idxX.Add(sums[i]);
+                    passingX.Add(sums[i]);
                 }
             }
             for (int i = 0; i < sums.Count; i += xCount)
             {
                 if (sums[i] >= this.InputParams.EMinCenterLine)
                 {
-                    idxY.Add(sums[i]);
+                    passingY.Add(sums[i]);
                 }
             }
 
             // Counts the first-row and first-column points that meet EMinCenterLine, turns the
             // count into metres, rounds to 0.1 and doubles it. Example: 37 points at 0.1 m spacing
             // gives 3.7, so the length is 7.4.
-            xLength = Math.Round(idxX.Count * distX, 1, MidpointRounding.AwayFromZero) * 2;
-            yLength = Math.Round(idxY.Count * distY, 1, MidpointRounding.AwayFromZero) * 2;
+            xLength = Math.Round(passingX.Count * distX, 1, MidpointRounding.AwayFromZero) * 2;
+            yLength = Math.Round(passingY.Count * distY, 1, MidpointRounding.AwayFromZero) * 2;
         }
 
         /// <summary>
@@ -486,7 +486,7 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
         }
 
         /// <summary>
-        /// Estimates the distance between to LEOs with current LIP height
+        /// Estimates the distance between two LEOs with current LIP height
         /// </summary>
         /// <param name="lightPointHeight">Distance from ground to center of the LightEmittingObject</param>
         /// <param name="cAngleLeoLeftInDeg">C-Angle of first LEO</param>
@@ -518,8 +518,7 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
             Diversity diversity = new Diversity(InputParams.MaxDiversity);
 
             uint stepCount = 10; // the amount of steps to check between each LuminaireLightingObject, scale on the smaller scale;
-            const double TWO = 2;
-            double distance2 = TWO; // scales stepCount on the bigger scale;
+            double spanDivisor = 2; // scales stepCount on the bigger scale;
             // A negative angle means one side has no luminaire (a wall), and a span over 180 is
             // treated the same way. Both sample the whole span in 20 steps. Otherwise the two
             // luminaires light the line symmetrically, so only the first half is sampled in 10
@@ -527,12 +526,12 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
             if (cAngleLeoRightInDeg - cAngleLeoLeftInDeg > 180 || cAngleLeoLeftInDeg < 0 || cAngleLeoRightInDeg < 0)
             {
                 stepCount = 20;
-                distance2 = 1;
+                spanDivisor = 1;
             }
 
             for (uint i = 0; i <= stepCount; i++)
             {
-                double calcPointPosX = distanceBetweenLeos * i / ((double)stepCount * distance2);
+                double calcPointPosX = distanceBetweenLeos * i / (stepCount * spanDivisor);
                 // if Calculation should be evaluated on another plane, or rather height, set calcPointPosY appropriatly here
                 double calcPointPosY = 0;
                 double illuminance = GetIlluminance(lightPointHeight, distanceBetweenLeos, calcPointPosX, calcPointPosY, cAngleLeoLeftInDeg, cAngleLeoRightInDeg);
@@ -556,7 +555,7 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
             }
             for (uint i = 0; i <= stepCount; i++)
             {
-                double calcPointPosX = distanceBetweenLeos * i / ((double)stepCount * distance2);
+                double calcPointPosX = distanceBetweenLeos * i / (stepCount * spanDivisor);
                 // if Calculation should be evaluated on another plane, or rather height, set calcPointPosY appropriatly here
                 double calcPointPosY = InputParams.EscapeRouteWidth / 4.0;
                 double illuminance = GetIlluminance(lightPointHeight, distanceBetweenLeos, calcPointPosX, calcPointPosY, cAngleLeoLeftInDeg, cAngleLeoRightInDeg);
@@ -642,9 +641,9 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
             double offsetInRad = GetAzimuthOffsetInRad(lightPointPosition, calcPoint);
             cAngleInDeg = NormalizeAngle(cAngleInDeg + offsetInRad.ToDegree());
 
-            double luminareFlux = photometryDataInfo.PhotometryData.Calculations.IntegratedFluxes.Sum;
+            double luminaireFlux = photometryDataInfo.PhotometryData.Calculations.IntegratedFluxes.Sum;
 
-            return PhotometryInverseSquareLaw(photometryDataInfo, distance, cAngleInDeg, gAngleInRad, luminareFlux);
+            return PhotometryInverseSquareLaw(photometryDataInfo, distance, cAngleInDeg, gAngleInRad, luminaireFlux);
         }
 
         private double CalculateIlluminanceSubdivided(PhotometryDataInfo photometryDataInfo, Vector3D lightPointPosition, Vector3D calcPoint, double cAngleInDeg)
@@ -661,7 +660,7 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
             // The longest side is cut into NumSubdivisions + 1 equal parts. Each part carries an
             // equal share of the flux and is placed at the centre of its part.
             double stepSize = maxDimension / (photometryDataInfo.NumSubdivisions + 1);
-            double luminareFluxPart = photometryDataInfo.PhotometryData.Calculations.IntegratedFluxes.Sum / (photometryDataInfo.NumSubdivisions + 1);
+            double luminaireFluxPart = photometryDataInfo.PhotometryData.Calculations.IntegratedFluxes.Sum / (photometryDataInfo.NumSubdivisions + 1);
             double illuminance = 0;
 
             for (uint i = 0; i <= photometryDataInfo.NumSubdivisions; i++)
@@ -692,21 +691,21 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
                 double azimuthOffset = Math.Atan2(Math.Abs(mySubdivision.Y - lightPointPosition.Y), xChange).ToDegree();
                 double partCAngleInDeg = NormalizeAngle(azimuthOffset + cAngleInDeg);
 
-                illuminance += PhotometryInverseSquareLaw(photometryDataInfo, distance, partCAngleInDeg, gAngleInRad, luminareFluxPart);
+                illuminance += PhotometryInverseSquareLaw(photometryDataInfo, distance, partCAngleInDeg, gAngleInRad, luminaireFluxPart);
             }
 
             return illuminance;
         }
 
         // calculates horizontal distance to calculation point on given plane and vertical component
-        private void CalcGAngleAndDistance(Vector3D lightPointPosition, Vector3D calcPointPosition, out double gAngelInRad, out double distanceLeoCalcPoint)
+        private void CalcGAngleAndDistance(Vector3D lightPointPosition, Vector3D calcPointPosition, out double gAngleInRad, out double distanceLeoCalcPoint)
         {
             // Vector from LEO to calcPoint
             Vector3D deltaLeoToCalc = calcPointPosition - lightPointPosition;
             distanceLeoCalcPoint = deltaLeoToCalc.GetLength();
             // Gamma is measured from straight down. Because the point is on the floor, height over
             // distance gives its cosine.
-            gAngelInRad = Math.Acos(lightPointPosition.Z / distanceLeoCalcPoint);
+            gAngleInRad = Math.Acos(lightPointPosition.Z / distanceLeoCalcPoint);
         }
 
         // calculates horizontal angle offset to calculation point on given plane
@@ -714,8 +713,7 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
         {
             // Absolute values fold the offset into the first quadrant, so the result lies between
             // 0 and pi/2.
-            double tmp = Math.Abs(lightPointPosition.X - calcPointPosition.X);
-            return Math.Atan2(Math.Abs(lightPointPosition.Y - calcPointPosition.Y), tmp);
+            return Math.Atan2(Math.Abs(lightPointPosition.Y - calcPointPosition.Y), Math.Abs(lightPointPosition.X - calcPointPosition.X));
         }
 
         /// <summary>
@@ -741,7 +739,7 @@ namespace Landeno.PhotometrySuite.Analytics.LG12
             // Intensity is per 1000 lm and is scaled by the flux given. Dividing by distance
             // squared and multiplying by cos gamma gives the illuminance on a horizontal plane.
             return photometryDataInfo.PhotometryData.Calculations.GetIntensity(InterpolationType.Linear, cAngleInDeg, gAngleInRad.ToDegree(), true)
-                   * luminaireFlux / 1000.0 // conversion to candela
+                   * luminaireFlux / Std.ReferenceFlux // conversion to candela
                    / (distanceLeoCalcPoint * distanceLeoCalcPoint)
                    * Math.Cos(gAngleInRad);
         }
