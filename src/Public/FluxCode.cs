@@ -29,7 +29,7 @@ namespace Landeno.PhotometrySuite.Analytics.Public
 
       // In absolute mode Fc is fixed at 1. Otherwise it is the share of the reference flux, capped
       // at 1.
-      Fc = isAbsolute ? 1.0 : GetPart( Fc, flux * Core.MathFunctions.Std.ReferenceFlux );
+      Fc = isAbsolute ? 1.0 : GetPart( Fc, flux * Std.ReferenceFlux );
 
       if ( Fc > 1.0 )
       {
@@ -40,13 +40,13 @@ namespace Landeno.PhotometrySuite.Analytics.Public
     /// <summary>
     /// Takes values already in ratio form, in the order Fc1 to Fc4 and then Fc last.
     /// </summary>
-    public FluxCode( double n1, double n2, double n3, double n4, double n5 )
+    public FluxCode( double fc1, double fc2, double fc3, double fc4, double fc )
     {
-      Fc = n5;
-      Fc1 = n1;
-      Fc2 = n2;
-      Fc3 = n3;
-      Fc4 = n4;
+      Fc = fc;
+      Fc1 = fc1;
+      Fc2 = fc2;
+      Fc3 = fc3;
+      Fc4 = fc4;
     }
 
     public double Fc1 { get; set; }

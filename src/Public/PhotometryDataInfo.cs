@@ -1,6 +1,6 @@
 using Landeno.PhotometrySuite.Core.MathFunctions;
 using Landeno.PhotometrySuite.Core.Public;
-using System.Collections.Generic;
+using System.Linq;
 
 namespace Landeno.PhotometrySuite.Analytics.Public
 {
@@ -23,7 +23,7 @@ namespace Landeno.PhotometrySuite.Analytics.Public
     public PhotometryDataInfo( IPhotometryData photometryData, int numSubdivisions, Dimension idxMaxDimension )
     {
       PhotometryData = photometryData;
-      Leo = System.Linq.Enumerable.FirstOrDefault<ILightEmittingObjectImmutable>( (IEnumerable<ILightEmittingObjectImmutable>)photometryData.ReadModel.Leos );
+      Leo = photometryData.ReadModel.Leos.FirstOrDefault();
       NumSubdivisions = numSubdivisions;
       IdxMaxDimension = idxMaxDimension;
     }
